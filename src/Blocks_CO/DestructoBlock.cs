@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -57,12 +56,12 @@ namespace tailcat
                 if (isFacingRight())
                 {
                     sb.Draw(sprite, cam.GetCamTranslation(this.getDrawX(), this.getDrawY(), this.getDrawWidth(), this.getDrawHeight()),
-                        new Color(255, 255, 255, (byte)(timeLeft * 255 / maxTime)));
+                        new Color((byte)255, (byte)255, (byte)255, (byte)(timeLeft * 255 / maxTime)));
                 }
                 else
                 {
                     sb.Draw(sprite, cam.GetCamTranslation(this.getDrawX(), this.getDrawY(), this.getDrawWidth(), this.getDrawHeight()),
-                        null, new Color(255, 255, 255, (byte)(timeLeft * 255 / maxTime)), 0, new Vector2(0, 0), SpriteEffects.FlipHorizontally, 0);
+                        null, new Color((byte)255, (byte)255, (byte)255, (byte)(timeLeft * 255 / maxTime)), 0, new Vector2(0, 0), SpriteEffects.FlipHorizontally, 0);
                 }
             }
             else

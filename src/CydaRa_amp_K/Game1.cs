@@ -109,7 +109,7 @@ namespace tailcat
         /// when it’s available again and you can use this notification to reload
         /// graphics device-dependent resources.
         /// </summary>
-        protected override void LoadGraphicsContent(bool loadAllContent) {
+        protected void LoadGraphicsContent(bool loadAllContent) {
             if (loadAllContent) {
                 //set up sprite batch for drawings
                 sb = new SpriteBatch(graphics.GraphicsDevice);
@@ -128,10 +128,20 @@ namespace tailcat
         }
 
 
+        protected override void LoadContent() {
+            LoadGraphicsContent(true);
+        }
+
+
+        protected override void UnloadContent() {
+            UnloadGraphicsContent(true);
+        }
+
+
         /// <summary>
         /// UnloadGraphicsContent is called when the game is exiting.
         /// </summary>
-        protected override void UnloadGraphicsContent(bool unloadAllContent) {
+        protected void UnloadGraphicsContent(bool unloadAllContent) {
 
             if (unloadAllContent) {
                 content.Unload();

@@ -23,7 +23,9 @@ namespace tailcat
         ACTIVATE_BBS_CAPTAIN,
         TOUCHING_PROJECTILE,
         UPGRADE_AMIRITE,
-        SHOTSTATE
+        SHOTSTATE,
+        TOUCHING_SCENERY,
+        ENEMY_EATEN
         
     }
 

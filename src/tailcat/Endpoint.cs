@@ -36,7 +36,7 @@ namespace tailcat
             while (getMessages().Count > 0)
             {
                 Message m = getMessages()[0];
-                GameEntity sender = m.Sender;
+                GameObject sender = m.Sender;
                 getMessages().RemoveAt(0);
                 if (m != null)
                 {

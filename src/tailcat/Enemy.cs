@@ -276,7 +276,7 @@ namespace tailcat {
             while (getMessages().Count > 0) {
                 Message m = getMessages()[0];
                 getMessages().RemoveAt(0);
-                GameEntity sender = m.Sender;
+                GameObject sender = m.Sender;
                 if (m != null) {
                     switch (m.Id) {
                         case MessageID.TOUCHING_TAIL:

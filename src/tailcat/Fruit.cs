@@ -45,7 +45,7 @@ namespace tailcat
             {
                 Message msg = getMessages()[0];
                 getMessages().RemoveAt(0);
-                GameEntity sender = msg.Sender;
+                GameObject sender = msg.Sender;
                 if (msg != null)
                 {
                     switch (msg.Id)
