@@ -32,6 +32,14 @@ namespace tailcat.Tests
             }
         }
 
+        /// <summary>Closes the game and starts a new one, as a new start of the program.</summary>
+        public static GameTailCat Restart()
+        {
+            if (game != null) game.Dispose();
+            game = null;
+            return Game;
+        }
+
         public static void Keys(params Keys[] keys)
         {
             typeof(Keyboard).GetMethod("SetKeys", BindingFlags.Static | BindingFlags.NonPublic)
@@ -94,6 +102,8 @@ namespace tailcat.Tests
         {
             Set(Game, "gamestate", Get<object>(Game, "gamestate").GetType().GetField("TITLE").GetValue(null));
             Set(Game, "start", true);
+            Keys();
+            Frames();
             Press(Microsoft.Xna.Framework.Input.Keys.Space);
             for (int i = 0; i < id; i++) Press(Microsoft.Xna.Framework.Input.Keys.Down);
             Press(Microsoft.Xna.Framework.Input.Keys.Space);
