@@ -98,7 +98,7 @@ namespace tailcat {
                     this.setGravityOn(false);
                     AI.Add(new Jumper(this));
                     AI.Add(new Walker(this));
-                    standingAnim = store.getAnimation(animID.SAD_FISH_SWIMMING);
+                    suckingAnim = koAnim = movingAnim = standingAnim = store.getAnimation(animID.SAD_FISH_SWIMMING);
                     break;
                 case EnemyType.TICTAC:
                     this.setGravityOn(false);
