@@ -327,7 +327,7 @@ namespace tailcat
         protected override void Draw(GameTime gameTime) {
 
             graphics.GraphicsDevice.Clear(Color.Black);
-            sb.Begin();
+            sb.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             switch (gamestate) {
                 case GAMESTATE.TITLE:
