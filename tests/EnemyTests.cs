@@ -8,19 +8,9 @@ namespace tailcat.Tests
     /// <summary>The critters, the signs, the end of a level and the death of the cat, in the shipped levels.</summary>
     public class EnemyTests
     {
-        const int GroundTop = 100;
+        const int GroundTop = Play.GroundTop;
 
         static Player Cat { get { return Play.Cat; } }
-
-        static void PutCat(float x)
-        {
-            Cat.PosX = x;
-            Cat.PosY = GroundTop + Cat.SizeY;
-            Cat.setFacingRight(true);
-            Play.Set(Cat, "invulframes", 0);
-            Play.Camera.SetInitialPos(Cat);
-            Play.Frames(2);
-        }
 
         static Enemy Find(EnemyType type)
         {
@@ -41,7 +31,7 @@ namespace tailcat.Tests
                 Play.StartLevel(1);
                 Enemy enemy = Find(type);
                 Assert.NotNull(enemy);
-                PutCat(enemy.PosX - 700);
+                Play.PutCat(enemy.PosX - 700);
                 Play.Set(Cat, "invulframes", 100000);
                 Play.Frames(10);
                 float y = enemy.PosY, top = y, bottom = y, left = enemy.PosX, right = left;
@@ -68,7 +58,7 @@ namespace tailcat.Tests
 
             Play.StartLevel(1);
             Enemy woorf = Find(EnemyType.MONSTER);
-            PutCat(6400);
+            Play.PutCat(6400);
             woorf.PosX = 7100 - woorf.SizeX - 5;
             woorf.VelX = Enemy.DEFAULT_VEL;
             Play.Frames(5);
@@ -79,7 +69,7 @@ namespace tailcat.Tests
         public void J7_ASideHitCostsTenSegmentsAndALandingKnocksTheEnemyOut()
         {
             Play.StartLevel(0);
-            PutCat(150);
+            Play.PutCat(150);
             Enemy enemy = Find(EnemyType.MONSTER);
             int segments = Cat.tail.Segments;
             enemy.PosX = Cat.PosX + Cat.SizeX - 10;
@@ -110,7 +100,7 @@ namespace tailcat.Tests
         public void J8_ASignOpensItsBannerWhileTheCatTouchesIt()
         {
             Play.StartLevel(0);
-            PutCat(150);
+            Play.PutCat(150);
             TextBox sign = Play.Find<TextBox>(Play.Level.Items);
             Assert.Equal(TextBox.CHARSTATE.CLOSED, sign.state);
             Play.Keys(Keys.D);
@@ -126,7 +116,7 @@ namespace tailcat.Tests
         public void J9_TouchingTheEndpointRunsTheCatOffToLevelSelect()
         {
             Play.StartLevel(0);
-            PutCat(2100);
+            Play.PutCat(2100);
             Play.Keys(Keys.D);
             WaitFor("CUTSCENE", 20);
             Play.Keys();
@@ -140,7 +130,7 @@ namespace tailcat.Tests
         public void J10_AHitWithAOneSegmentTailOrAFallOffTheWorldKillsTheCat()
         {
             Play.StartLevel(0);
-            PutCat(150);
+            Play.PutCat(150);
             Cat.tail.Decrease(100);
             Assert.Equal(1, Cat.tail.Segments);
             Enemy enemy = Find(EnemyType.MONSTER);
@@ -156,7 +146,7 @@ namespace tailcat.Tests
 
             Play.StartLevel(0);
             Assert.False(Cat.isDead());
-            PutCat(3300);
+            Play.PutCat(3300);
             WaitFor("CUTSCENE", 60);
             Assert.True(Cat.isDead());
             WaitFor("LEVELSELECT", 100);

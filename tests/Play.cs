@@ -97,6 +97,19 @@ namespace tailcat.Tests
         public static Camera Camera { get { return Get<Camera>(Game, "camera"); } }
         public static Player Cat { get { return Game.cat; } }
 
+        public const int GroundTop = 100;
+
+        /// <summary>Puts the cat at x on the ground of the shipped levels, facing right, with the camera on it.</summary>
+        public static void PutCat(float x)
+        {
+            Cat.PosX = x;
+            Cat.PosY = GroundTop + Cat.SizeY;
+            Cat.setFacingRight(true);
+            Set(Cat, "invulframes", 0);
+            Camera.SetInitialPos(Cat);
+            Frames(2);
+        }
+
         /// <summary>From wherever the game is, back to the title, then into the level with that id.</summary>
         public static void StartLevel(int id)
         {

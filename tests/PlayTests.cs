@@ -8,19 +8,9 @@ namespace tailcat.Tests
     /// <summary>The jobs in a level, played on the shipped levels through GameTailCat.</summary>
     public class PlayTests
     {
-        const int GroundTop = 100;
+        const int GroundTop = Play.GroundTop;
 
         static Player Cat { get { return Play.Cat; } }
-
-        /// <summary>Puts the cat at x on the ground, facing right, with the camera on it.</summary>
-        static void PutCat(float x)
-        {
-            Cat.PosX = x;
-            Cat.PosY = GroundTop + Cat.SizeY;
-            Cat.setFacingRight(true);
-            Play.Camera.SetInitialPos(Cat);
-            Play.Frames(2);
-        }
 
         static void Settle()
         {
@@ -66,7 +56,7 @@ namespace tailcat.Tests
             Assert.Equal(y, Cat.PosY, 1);
 
             // the block at X=1700 stops the cat from the left, and it can stand on top of it
-            PutCat(1500);
+            Play.PutCat(1500);
             Play.Keys(Keys.D);
             Play.Frames(20);
             Play.Keys();
@@ -108,14 +98,14 @@ namespace tailcat.Tests
         public void J5_SwingingTailKnocksOutEnemyBreaksDestructoBlockAndKnocksFruitDown()
         {
             Play.StartLevel(1);
-            PutCat(2400);
+            Play.PutCat(2400);
             Fruit fruit = Play.Find<Fruit>(Play.Level.Items);
             Whip(fruit);
             float y = fruit.PosY;
             Play.Frames(5);
             Assert.True(fruit.PosY < y - 20, "the fruit falls");
 
-            PutCat(3400);
+            Play.PutCat(3400);
             Enemy enemy = Play.Find<Enemy>(Play.Level.Enemies, e => e.Type == EnemyType.ESKIMYU);
             Whip(enemy);
             Assert.Equal(CharState.KO, enemy.CharState);
@@ -123,7 +113,7 @@ namespace tailcat.Tests
             Play.Frames(1);
             Assert.True(enemy.PosX > x, "a knocked out enemy is pushed away by the whip");
 
-            PutCat(2700);
+            Play.PutCat(2700);
             DestructoBlock block = Play.Find<DestructoBlock>(Play.Level.Environment);
             Whip(block);
             Assert.False(block.isCollisionOn());
@@ -136,7 +126,7 @@ namespace tailcat.Tests
         public void J6_EatingAKnockedOutEnemyOrAFruitGrowsTheTailBy10()
         {
             Play.StartLevel(0);
-            PutCat(150);
+            Play.PutCat(150);
             int segments = Cat.tail.Segments;
             Enemy enemy = Play.Find<Enemy>(Play.Level.Enemies);
             enemy.hurt(1);
