@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -103,6 +104,11 @@ namespace tailcat.Tests
             Play.PutCat(150);
             TextBox sign = Play.Find<TextBox>(Play.Level.Items);
             Assert.Equal(TextBox.CHARSTATE.CLOSED, sign.state);
+            for (int i = 0; i < 2; i++)
+            {
+                Play.Game.LevelUpdate(new GameTime(TimeSpan.Zero, TimeSpan.FromMilliseconds(20)));
+                Assert.False(sign.isOpen);
+            }
             Play.Keys(Keys.D);
             Play.Frames(10);
             Assert.Equal(TextBox.CHARSTATE.OPEN, sign.state);

@@ -109,7 +109,7 @@ namespace tailcat
                             ((TextBox)e).isOpen = false;
                             ((TextBox)e).state = TextBox.CHARSTATE.CLOSED;
                         }
-                        else
+                        else if (Physics.Intersects(hitbox, itemHitbox) || Physics.Intersects(player.tail.Tip, itemHitbox))
                         {
                             Message.sendMessage(MessageID.TOUCHING_TEXTBOX, null, e, obj);
                         }
