@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Xml;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
@@ -77,6 +78,20 @@ namespace tailcat.Tests
             Assert.Equal("LEVELS", Play.State);
             Assert.NotNull(Play.Find<Enemy>(Play.Level.Enemies, e => e.Type == EnemyType.PENGI));
             Assert.InRange(Play.Cat.PosX, 100, 200);
+        }
+
+        [Fact]
+        public void J3_CommentsInTheTemplateAndTheMapAreSkipped()
+        {
+            string dir = Directory.CreateTempSubdirectory().FullName;
+            File.WriteAllText(Path.Combine(dir, "template.xml"), "<template><items><!-- fruit -->"
+                + "<entry name='plapple' image='items/plapple' imgwidth='60' imgheight='60' object='item'/></items></template>");
+            File.WriteAllText(Path.Combine(dir, "map.xml"), "<level><tailcat X='0' Y='300'/><items><!-- fruit -->"
+                + "<object name='plapple' X='700' Y='420' D='RIGHT'/></items></level>");
+            Level level = new Level(null);
+            level.loadTemplate(Path.Combine(dir, "template.xml"), Play.Game.content);
+            level.loadMap(Path.Combine(dir, "map.xml"), Play.Game.content, Play.Cat);
+            Assert.IsType<Fruit>(Assert.Single(level.Items));
         }
 
         [Fact]

@@ -48,6 +48,7 @@ namespace tailcat
                     if (node != null)
                     {
                         foreach (XmlNode child in node.ChildNodes){
+                                if (child.NodeType != XmlNodeType.Element) continue;
                                 ObjectInfo info = new ObjectInfo();
                                 info.name = child.Attributes.GetNamedItem("name").Value;
                                 info.src = child.Attributes.GetNamedItem("image").Value;

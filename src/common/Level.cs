@@ -233,7 +233,7 @@ namespace tailcat {
         public void loadTemplate(string filename, ContentManager c)
         {
             table = new ResourceNameTable();
-            table.LoadTemplate("template.xml",c);
+            table.LoadTemplate(filename,c);
 
         }
 
@@ -252,6 +252,7 @@ namespace tailcat {
 
             foreach (XmlNode node in sList[0].ChildNodes)
             {
+                if (node.NodeType != XmlNodeType.Element) continue;
                 objName = node.Attributes.GetNamedItem("name").Value;
                 newX = Convert.ToSingle(node.Attributes.GetNamedItem("X").Value);
                 newY = Convert.ToSingle(node.Attributes.GetNamedItem("Y").Value);
