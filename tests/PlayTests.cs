@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -127,6 +128,7 @@ namespace tailcat.Tests
         {
             Play.StartLevel(0);
             Play.PutCat(150);
+            Cat.tail.Decrease(100);
             int segments = Cat.tail.Segments;
             Enemy enemy = Play.Find<Enemy>(Play.Level.Enemies);
             enemy.hurt(1);
@@ -138,6 +140,7 @@ namespace tailcat.Tests
             Assert.Equal(CharState.EATEN, enemy.CharState);
             Assert.DoesNotContain(enemy, Play.Level.Enemies);
             Assert.Equal(segments + 10, Cat.tail.Segments);
+            Assert.DoesNotContain(Play.Get<List<Vector2>>(Cat.tail, "segments"), s => float.IsNaN(s.X));
 
             Play.Keys();
             Play.Frames(20);

@@ -230,7 +230,7 @@ namespace tailcat
             for (int j = 1; j < segments.Count; j++)
             {
                 Vector2 dir = segments[i] - segments[j];
-                dir.Normalize();
+                if (dir != Vector2.Zero) { dir.Normalize(); }
                 do
                 {
                     segments[j] += dir;
@@ -273,7 +273,7 @@ namespace tailcat
         public void Increase(int numSegments)
         {
             if (segments.Count >= maxNumSegments) { return; }
-            for (int i = 0; i < numSegments; i++)
+            for (int i = 0; i < numSegments && segments.Count < maxNumSegments; i++)
                 segments.Add(new Vector2((float)(segments[segments.Count - 1].X), (float)(segments[segments.Count - 1].Y)));
             tip.Move((int)(segments[0].X), (int)(segments[0].Y));
         }
