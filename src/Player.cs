@@ -182,7 +182,7 @@ namespace tailcat
 
             if (invulframes > 0)
                 invulframes--;
-            keybuffer[(int)INPUT.JUMP] = gs.Buttons.A == ButtonState.Pressed;
+            keybuffer[(int)INPUT.JUMP] = ks.IsKeyDown(Keys.W) || gs.Buttons.A == ButtonState.Pressed || gs.DPad.Up == ButtonState.Pressed;
             keybuffer[(int)INPUT.EAT] = (gs.Buttons.X == ButtonState.Pressed || ks.IsKeyDown(Keys.Space)) || gs.Buttons.RightShoulder == ButtonState.Pressed;
             eat.update(gt);
             Vector2 nx_vel = new Vector2(Mouse.GetState().X, Mouse.GetState().Y) - new Vector2(512, 384);

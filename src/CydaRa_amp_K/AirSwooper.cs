@@ -16,7 +16,7 @@ namespace tailcat
         }
 
         public AirSwooper(Enemy enemy, float patrolSize, int swoopInt)
-            : base(enemy)
+            : base(enemy, patrolSize)
         {
             init(swoopInt);
         }

@@ -32,6 +32,7 @@ namespace tailcat
                 m_done = true;
                 return;
             }
+            calcEatPath();
             m_target.PosX += xMove;
             m_target.PosY += yMove;
         }
