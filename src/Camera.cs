@@ -59,9 +59,9 @@ namespace tailcat
             Rectangle newPosition = GetCamTranslation(tc);
 
             //Desired position of the camera
-            float newDesiredY_X = (float)(tc.PosX + tc.SizeX / 2 - pos_X) * zoom_X;
+            float newDesiredX = (float)(tc.PosX + tc.SizeX / 2 - pos_X) * zoom_X;
             //Moves the X position by half the distance from the center 
-            pos_X += newDesiredY_X / 2;
+            pos_X += newDesiredX / 2;
             float thresholdY = pos_Y + size_Y / 2 - 100;
 
             float screenHeight = (size_Y / 2);

@@ -110,14 +110,14 @@ namespace tailcat
         protected void blockCheck(Message message)
         {
             GameObject go = message.Sender;
-            Block platform = (Block)go;
+            Block block = (Block)go;
             float xside = 0;
             float yside = 0;
 
-            float dx_r = this.PosX + this.SizeX - platform.PosX;
-            float dx_l = this.PosX - (platform.PosX + platform.SizeX);
-            float dy_t = this.PosY - this.SizeY - platform.PosY;
-            float dy_b = this.PosY - (platform.PosY - platform.SizeY);
+            float dx_r = this.PosX + this.SizeX - block.PosX;
+            float dx_l = this.PosX - (block.PosX + block.SizeX);
+            float dy_t = this.PosY - this.SizeY - block.PosY;
+            float dy_b = this.PosY - (block.PosY - block.SizeY);
 
             if (System.Math.Abs(dx_r) < System.Math.Abs(dx_l))
                 xside = dx_r;
@@ -204,16 +204,16 @@ namespace tailcat
         protected void blockCollisionHandle(Message message)
         {
             GameObject go = message.Sender;
-            Block platform = (Block)go;
-            if (!Physics.Intersects(platform.getRelHitBox(), getRelHitBox()))
+            Block block = (Block)go;
+            if (!Physics.Intersects(block.getRelHitBox(), getRelHitBox()))
                 return;
             float xside = 0;
             float yside = 0;
 
-            float dx_r = this.PosX + this.SizeX - platform.PosX;
-            float dx_l = this.PosX - (platform.PosX + platform.SizeX);
-            float dy_t = this.PosY - this.SizeY - platform.PosY;
-            float dy_b = this.PosY - (platform.PosY - platform.SizeY);
+            float dx_r = this.PosX + this.SizeX - block.PosX;
+            float dx_l = this.PosX - (block.PosX + block.SizeX);
+            float dy_t = this.PosY - this.SizeY - block.PosY;
+            float dy_b = this.PosY - (block.PosY - block.SizeY);
 
             if (System.Math.Abs(dx_r) < System.Math.Abs(dx_l))
                 xside = dx_r;
@@ -245,7 +245,7 @@ namespace tailcat
                     if (VelY > 0)
                         return;
                     this.PosY -= 1;
-                    oldPlatPosY = (int)platform.PosY;
+                    oldPlatPosY = (int)block.PosY;
                     onPlatform = true;
                     this.m_physState = PhysState.GROUND;
                 }

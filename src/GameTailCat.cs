@@ -46,7 +46,7 @@ namespace tailcat
         private List<Levelfile> levelFiles;
         public Player cat;
 
-        private int iFrameSinceUpdate, currentLevelId;
+        private int millisecondsSinceUpdate, currentLevelId;
         private bool spacePressed, pausePressed, paused;
         private bool[] directionPressed;
         private bool start = true;
@@ -70,7 +70,7 @@ namespace tailcat
 
             //Determines the screen size
             camera = new Camera(graphics.PreferredBackBufferWidth, graphics.PreferredBackBufferHeight);
-            iFrameSinceUpdate = 0;
+            millisecondsSinceUpdate = 0;
             loadLevels();
 
         }
@@ -156,11 +156,11 @@ namespace tailcat
         /// <param name="gameTime">Provides a snapshot of timing values.</param>
 
         protected override void Update(GameTime gameTime) {
-            bool buttonPressed = false, keyPressed=false;
+            bool buttonPressed = false, escPressed=false;
 
             GamePadState gps = GamePad.GetState(PlayerIndex.One);
             GamePadButtons buttons = gps.Buttons;
-            keyPressed = (buttons.Back == ButtonState.Pressed || (Keyboard.GetState().IsKeyDown(Keys.Escape)));
+            escPressed = (buttons.Back == ButtonState.Pressed || (Keyboard.GetState().IsKeyDown(Keys.Escape)));
 
 
             KeyboardState kbstate = Keyboard.GetState();
@@ -174,15 +174,15 @@ namespace tailcat
             pausePressed = Keyboard.GetState().IsKeyDown(Keys.P);
 
 
-            if (iFrameSinceUpdate >= 17) {
-                iFrameSinceUpdate = 0;
+            if (millisecondsSinceUpdate >= 17) {
+                millisecondsSinceUpdate = 0;
                 KeyboardState state = Keyboard.GetState();
 
                 GamePadState gamePadState = GamePad.GetState(PlayerIndex.One);
                 
                 switch (gamestate) {
                     case GAMESTATE.TITLE:
-                        if (keyPressed && !directionPressed[(int)DIRECTION.ESC])
+                        if (escPressed && !directionPressed[(int)DIRECTION.ESC])
                             Exit();
 
                         buttonPressed = state.IsKeyDown(Keys.Space) || gamePadState.Buttons.Start == ButtonState.Pressed;
@@ -206,7 +206,7 @@ namespace tailcat
                         break;
 
                     case GAMESTATE.LEVELSELECT:
-                        if (keyPressed && !directionPressed[(int)DIRECTION.ESC])
+                        if (escPressed && !directionPressed[(int)DIRECTION.ESC])
                             gamestate = GAMESTATE.TITLE;
 
                         buttonPressed = state.IsKeyDown(Keys.Space) || gamePadState.Buttons.Start == ButtonState.Pressed;
@@ -239,7 +239,7 @@ namespace tailcat
                         break;
 
                     case GAMESTATE.LEVELS:
-                        if (keyPressed && !directionPressed[(int)DIRECTION.ESC])
+                        if (escPressed && !directionPressed[(int)DIRECTION.ESC])
                             gamestate = GAMESTATE.LEVELSELECT;
 
                         LevelUpdate(gameTime);
@@ -251,9 +251,9 @@ namespace tailcat
                         CutScene(gameTime);
                         break;
                 }
-                directionPressed[(int)DIRECTION.ESC] = keyPressed;
+                directionPressed[(int)DIRECTION.ESC] = escPressed;
             } else if (!paused) {
-                iFrameSinceUpdate += gameTime.ElapsedGameTime.Milliseconds;
+                millisecondsSinceUpdate += gameTime.ElapsedGameTime.Milliseconds;
             }
 
             base.Update(gameTime);

@@ -14,11 +14,11 @@ namespace tailcat
         private List<Texture2D> staticImages;
         private List<String> imgMapping; //Lists the static image files in order, needed for loading
         private ContentManager content;
-        private int firstValue;
+        private int animationsLoaded;
 
-        public ImageStore(ContentManager contentManage)
+        public ImageStore(ContentManager contentManager)
         {
-            content = contentManage;
+            content = contentManager;
             imgMapping = new List<String>();
             staticImages = new List<Texture2D>();
 
@@ -42,10 +42,10 @@ namespace tailcat
 
         public void LoadAnimImages(StreamReader sr, int amount)
         {
-            animations[firstValue] = new Texture2D[amount];
+            animations[animationsLoaded] = new Texture2D[amount];
             for (int i = 0; i < amount; i++)
-                animations[firstValue][i] = content.Load<Texture2D>(sr.ReadLine());
-            firstValue++;
+                animations[animationsLoaded][i] = content.Load<Texture2D>(sr.ReadLine());
+            animationsLoaded++;
         }
 
         public Texture2D LoadStaticImage(String filename)

@@ -190,7 +190,7 @@ namespace tailcat
             }
         }
 
-        public Tail(Vector2 initPos, float segDist, Player aguy)
+        public Tail(Vector2 initPos, float segDist, Player player)
         {
             this.segDist = segDist;
             tailSegTexture = null;
@@ -203,7 +203,7 @@ namespace tailcat
 
             tip = new TailTip((int)segments[0].X + 200, (int)segments[0].Y + 200, tailSegSize);
 
-            player = aguy;
+            this.player = player;
         }
         public void loadSprites(ImageStore img)
         {
@@ -221,7 +221,7 @@ namespace tailcat
             }
         }
 
-        public void parseMessages(Player okey)
+        public void parseMessages(Player player)
         {
             tip.parseMessages();
             segments[0] = new Vector2(tip.PosX, tip.PosY);
@@ -237,7 +237,7 @@ namespace tailcat
                 } while (Vector2.Distance(segments[i], segments[j]) > segDist);
                 i++;
             }
-            okey.SetAnchorTails();
+            player.SetAnchorTails();
         }
 
         public void Reset(Player player)
