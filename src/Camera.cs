@@ -56,15 +56,11 @@ namespace tailcat
          */
         public void updatePos(Player tc)
         {
-            Rectangle newPosition = GetCamTranslation(tc);
-
             //Desired position of the camera
-            float newDesiredX = (float)(tc.PosX + tc.SizeX / 2 - pos_X) * zoom_X;
+            float newDesiredX = (tc.PosX + tc.SizeX / 2 - pos_X) * zoom_X;
             //Moves the X position by half the distance from the center 
             pos_X += newDesiredX / 2;
             float thresholdY = pos_Y + size_Y / 2 - 100;
-
-            float screenHeight = (size_Y / 2);
 
             //Checks to see if the tc is above a certain Y value and adjusts the distance based on the distance
             if (tc.PosY > thresholdY)

@@ -56,12 +56,12 @@ namespace tailcat
                 if (isFacingRight())
                 {
                     sb.Draw(sprite, cam.GetCamTranslation(this.getDrawX(), this.getDrawY(), this.getDrawWidth(), this.getDrawHeight()),
-                        new Color((byte)255, (byte)255, (byte)255, (byte)(timeLeft * 255 / maxTime)));
+                        new Color(255, 255, 255, timeLeft * 255 / maxTime));
                 }
                 else
                 {
                     sb.Draw(sprite, cam.GetCamTranslation(this.getDrawX(), this.getDrawY(), this.getDrawWidth(), this.getDrawHeight()),
-                        null, new Color((byte)255, (byte)255, (byte)255, (byte)(timeLeft * 255 / maxTime)), 0, new Vector2(0, 0), SpriteEffects.FlipHorizontally, 0);
+                        null, new Color(255, 255, 255, timeLeft * 255 / maxTime), 0, new Vector2(0, 0), SpriteEffects.FlipHorizontally, 0);
                 }
             }
             else

@@ -36,7 +36,6 @@ namespace tailcat
             while (getMessages().Count > 0)
             {
                 Message m = getMessages()[0];
-                GameObject sender = m.Sender;
                 getMessages().RemoveAt(0);
                 if (m != null)
                 {

@@ -47,27 +47,23 @@ namespace tailcat {
                 case EnemyType.BAYGULL: {
                         AI.Add(new AirSwooper(this));
                         this.setFacingRight(false);
-                        Animation standandMovingAnim = store.getAnimation(animID.BAYGULL_FLYING);
-                        suckingAnim = koAnim = movingAnim = standingAnim = standandMovingAnim;
+                        suckingAnim = koAnim = movingAnim = standingAnim = store.getAnimation(animID.BAYGULL_FLYING);
                         break;
                     }
                 case EnemyType.BLANKY:
                     AI.Add(new Walker(this));
                     AI.Add(new Jumper(this));
-                    Animation blankAnim = store.getAnimation(animID.BLANK);
-                    suckingAnim = koAnim = movingAnim = standingAnim = blankAnim;
+                    suckingAnim = koAnim = movingAnim = standingAnim = store.getAnimation(animID.BLANK);
                     break;
                 case EnemyType.BLUEBLANK:
                     AI.Add(new Walker(this));
-                    Animation blueBlankAnim = store.getAnimation(animID.BLUEBANK);
-                    suckingAnim = koAnim = movingAnim = standingAnim = blueBlankAnim;
+                    suckingAnim = koAnim = movingAnim = standingAnim = store.getAnimation(animID.BLUEBANK);
                     break;
                 case EnemyType.BUBBLE_FISH:
                     this.setGravityOn(false);
                     AI.Add(new Walker(this));
                     AI.Add(new Jumper(this));
-                    Animation bubbleFishAnim = store.getAnimation(animID.BUBBLE_FISH_SWIMMING);
-                    suckingAnim = koAnim = movingAnim = standingAnim = bubbleFishAnim;
+                    suckingAnim = koAnim = movingAnim = standingAnim = store.getAnimation(animID.BUBBLE_FISH_SWIMMING);
                     break;
                 case EnemyType.ESKIMYU:
                     AI.Add(new Walker(this));                
@@ -78,8 +74,7 @@ namespace tailcat {
                 case EnemyType.MURNNY:
                     AI.Add(new Walker(this));
                     AI.Add(new Jumper(this));
-                    Animation murnnyAnim = store.getAnimation(animID.MURNNY_STANDING);
-                    suckingAnim = koAnim = movingAnim = standingAnim = murnnyAnim;
+                    suckingAnim = koAnim = movingAnim = standingAnim = store.getAnimation(animID.MURNNY_STANDING);
                     break;
                 case EnemyType.PENGI:
                     this.setFacingRight(false);
@@ -91,8 +86,7 @@ namespace tailcat {
                     break;
                 case EnemyType.QOING:
                     AI.Add(new Jumper(this));
-                    Animation qoingAnim = store.getAnimation(animID.QUOING);
-                    suckingAnim = koAnim = movingAnim = standingAnim = qoingAnim;
+                    suckingAnim = koAnim = movingAnim = standingAnim = store.getAnimation(animID.QUOING);
                     break;
                 case EnemyType.SAD_FISH:
                     this.setGravityOn(false);
@@ -103,13 +97,11 @@ namespace tailcat {
                 case EnemyType.TICTAC:
                     this.setGravityOn(false);
                     AI.Add(new Walker(this));
-                    Animation tictacAnim = store.getAnimation(animID.TIC_TACK);
-                    suckingAnim = koAnim = movingAnim = standingAnim = tictacAnim;
+                    suckingAnim = koAnim = movingAnim = standingAnim = store.getAnimation(animID.TIC_TACK);
                     break;
                 case EnemyType.TUNA:
                     AI.Add(new Walker(this));
-                    Animation tunaAnim = store.getAnimation(animID.TUNA);
-                    suckingAnim = koAnim = movingAnim = standingAnim = tunaAnim;
+                    suckingAnim = koAnim = movingAnim = standingAnim = store.getAnimation(animID.TUNA);
                     break;
 
             }

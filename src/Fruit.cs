@@ -45,7 +45,6 @@ namespace tailcat
             {
                 Message msg = getMessages()[0];
                 getMessages().RemoveAt(0);
-                GameObject sender = msg.Sender;
                 if (msg != null)
                 {
                     switch (msg.Id)
@@ -104,7 +103,7 @@ namespace tailcat
                     animation = img.getAnimation(animID.PLANANA);
                     break;
                 case TYPE.PLAPPLE:
-                    animation = animation = img.getAnimation(animID.PLAPPLE);
+                    animation = img.getAnimation(animID.PLAPPLE);
                     break;
                 case TYPE.PLEACH:
                     animation = img.getAnimation(animID.PLEACH);

@@ -72,8 +72,7 @@ namespace tailcat
 
         protected void platformCheck(Message message)
         {
-            GameObject go = message.Sender;
-            Platform platform = (Platform)go;
+            Platform platform = (Platform)message.Sender;
             float xside = 0;
             float yside = 0;
 
@@ -109,8 +108,7 @@ namespace tailcat
 
         protected void blockCheck(Message message)
         {
-            GameObject go = message.Sender;
-            Block block = (Block)go;
+            Block block = (Block)message.Sender;
             float xside = 0;
             float yside = 0;
 
@@ -158,8 +156,7 @@ namespace tailcat
 
         protected void platformCollisionHandle(Message message)
         {
-            GameObject go = message.Sender;
-            Platform platform = (Platform)go;
+            Platform platform = (Platform)message.Sender;
             if (!Physics.Intersects(platform.getRelHitBox(), getRelHitBox()))
                 return;
 
@@ -203,8 +200,7 @@ namespace tailcat
 
         protected void blockCollisionHandle(Message message)
         {
-            GameObject go = message.Sender;
-            Block block = (Block)go;
+            Block block = (Block)message.Sender;
             if (!Physics.Intersects(block.getRelHitBox(), getRelHitBox()))
                 return;
             float xside = 0;

@@ -344,7 +344,7 @@ namespace tailcat
                     //draw a thing of colored words with current selection saliantly different
                     foreach(Levelfile l in levelFiles){
                         if(currentLevelId == l.id)
-                            c = new Color((byte)222, (byte)178, (byte)237);
+                            c = new Color(222, 178, 237);
                         else
                             c = Color.Brown;
                         

@@ -276,7 +276,6 @@ namespace tailcat
             List<Message> m = getMessages();
             foreach (Message message in m)
             {
-                GameObject go = message.Sender;
                 if (message == null)
                     continue;
 
@@ -396,7 +395,7 @@ namespace tailcat
             {
                 animations[(int)ANIMS.EATFINISH].Reset();
                 anim = (int)ANIMS.EATSTART;
-                if (animations[(int)anim].isDone())
+                if (animations[anim].isDone())
                 {
                     mstate = Player.MOVESTATE.EATMODE;
                     mouthOpen = MOUTHOPENLENGTH;
@@ -416,7 +415,7 @@ namespace tailcat
             else if (mstate == Player.MOVESTATE.EATFINISH)
             {
                 anim = (int)ANIMS.EATFINISH;
-                if (animations[(int)anim].isDone())
+                if (animations[anim].isDone())
                 {
                     animations[(int)ANIMS.EATSTART].Reset();
                     animations[(int)ANIMS.EATWALK].Reset();
@@ -425,12 +424,12 @@ namespace tailcat
             }
 
             if (deadness)
-                animations[(int)anim].Draw(sb, isFacingRight(), cam.GetCamTranslation(this.getDrawX(), this.getDrawY(),
-                    this.getDrawWidth(), this.getDrawHeight()), new Color((byte)255, (byte)255, (byte)255, (byte)100));
+                animations[anim].Draw(sb, isFacingRight(), cam.GetCamTranslation(this.getDrawX(), this.getDrawY(),
+                    this.getDrawWidth(), this.getDrawHeight()), new Color(255, 255, 255, 100));
             else if (drawChar)
-                animations[(int)anim].Draw(sb, isFacingRight(), cam.GetCamTranslation(this.getDrawX(), this.getDrawY(),
+                animations[anim].Draw(sb, isFacingRight(), cam.GetCamTranslation(this.getDrawX(), this.getDrawY(),
                     this.getDrawWidth(), this.getDrawHeight()));
-            animations[(int)anim].Update(gt);
+            animations[anim].Update(gt);
         }
     }
 }

@@ -274,7 +274,7 @@ namespace tailcat
         {
             if (segments.Count >= maxNumSegments) { return; }
             for (int i = 0; i < numSegments && segments.Count < maxNumSegments; i++)
-                segments.Add(new Vector2((float)(segments[segments.Count - 1].X), (float)(segments[segments.Count - 1].Y)));
+                segments.Add(new Vector2(segments[segments.Count - 1].X, segments[segments.Count - 1].Y));
             tip.Move((int)(segments[0].X), (int)(segments[0].Y));
         }
         public void Decrease(int numSegments)
