@@ -29,7 +29,7 @@ namespace tailcat {
             this.m_type = type;
             this.m_charState = CharState.ALIVE;
             this.m_player = player;
-            this.animations = new Animation[4];
+            this.animations = new Animation[(int)AnimState.END];
             this.VelX = DEFAULT_VEL;
             this.m_ai = new List<AI>();
             locked = null;

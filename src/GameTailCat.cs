@@ -62,7 +62,7 @@ namespace tailcat
             graphics = new GraphicsDeviceManager(this);
             content = new ContentManager(Services);
             level = new Level("blah");
-            directionPressed = new bool[3]; //up arrow, down arrow, esc
+            directionPressed = new bool[(int)DIRECTION.END]; //up arrow, down arrow, esc
             cat = new Player(0, 0, 150, 180, "tailcat", "art\\tailcat_stand");
 
             graphics.PreferredBackBufferWidth = 1024;
@@ -302,7 +302,7 @@ namespace tailcat
                     cat.VelX = 12;
                     cat.parseMessages();
                     cat.tail.parseMessages(cat);
-                    if (camera.GetCamTranslation(cat).X > 1024) {
+                    if (camera.GetCamTranslation(cat).X > graphics.PreferredBackBufferWidth) {
                         gamestate = GAMESTATE.LEVELSELECT;
                     }
                     break;
